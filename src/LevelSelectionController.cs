@@ -158,8 +158,6 @@ public class LevelSelectionController : MonoBehaviour
 		{
 			ButtonState bs = btns[i].GetComponent<ButtonState>();
 			bs.TouchUp();
-			// Only the first button found is released because of the break.
-			break;
 		}
 	}	
 	
@@ -170,7 +168,6 @@ public class LevelSelectionController : MonoBehaviour
 		{
 			ButtonState bs = btns[i].GetComponent<ButtonState>();
 			bs.TouchUp();
-			break;
 		}
 	}
 }
