@@ -21,7 +21,7 @@ namespace UnityEngine
 		{
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
-			var behaviours = Behaviours();
+			var behaviours = Behaviours(objects);
 			foreach (var behaviour in behaviours)
 				Awake(behaviour);
 			foreach (var behaviour in behaviours.Where(b => !b.started))
@@ -44,7 +44,7 @@ namespace UnityEngine
 		/// </summary>
 		public static void Close()
 		{
-			foreach (var behaviour in Behaviours())
+			foreach (var behaviour in Behaviours(objects))
 				Send(behaviour, "OnDisable");
 			objects.Clear();
 			invokes.Clear();
@@ -52,7 +52,7 @@ namespace UnityEngine
 
 		public static void Quit()
 		{
-			foreach (var behaviour in Behaviours())
+			foreach (var behaviour in Behaviours(objects))
 				Send(behaviour, "OnApplicationQuit");
 		}
 
@@ -66,7 +66,7 @@ namespace UnityEngine
 				KeepOutOfScene(child.gameObject);
 		}
 
-		static List<MonoBehaviour> Behaviours() => objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+		internal static List<MonoBehaviour> Behaviours(List<GameObject> among) => among.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 
 		internal static void Awake(MonoBehaviour behaviour)
 		{

@@ -21,7 +21,7 @@ namespace UnityEngine
 			GameObject clone = Clone((GameObject)original, null, clones);
 			clone.transform.position = position;
 			clone.transform.rotation = rotation;
-			foreach (var behaviour in clones.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
+			foreach (var behaviour in Engine.Behaviours(clones))
 				Engine.Awake(behaviour);
 			return clone;
 		}
