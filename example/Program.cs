@@ -40,6 +40,7 @@ public static class Host
 				selection.m_levelButtonPrefab = Button("LevelButton", 0, 0);
 				Text("Text", 0, 0).transform.parent = selection.m_levelButtonPrefab.transform;
 				Engine.KeepOutOfScene(selection.m_levelButtonPrefab);
+				Button("RetryButton", 0, -4.7f);
 				break;
 			case "LevelStatus":
 			case "LevelFailed":

@@ -19,7 +19,7 @@ public class ButtonState : MonoBehaviour {
 		m_bPressed = true;
 		if(!m_isToggle)
 		{
-			if(m_texture2)	gameObject.renderer.sharedMaterial.mainTexture =	m_texture2;
+			if(m_texture2)	gameObject.renderer.material.mainTexture =	m_texture2;
 		}
 		
 	}
@@ -27,7 +27,7 @@ public class ButtonState : MonoBehaviour {
 	public void TouchUp() {
 		if(!m_isToggle)
 		{
-			if(m_texture1)	gameObject.renderer.sharedMaterial.mainTexture =	m_texture1;
+			if(m_texture1)	gameObject.renderer.material.mainTexture =	m_texture1;
 		}
 		else if(	m_isToggle && m_bPressed )
 		{
@@ -38,7 +38,7 @@ public class ButtonState : MonoBehaviour {
 	public void SetState(int state) {
 		m_state = state;
 		// Any state other than 1, including 0, shows the second texture.
-		if(m_state == 1) gameObject.renderer.sharedMaterial.mainTexture =	m_texture1;
-		else	gameObject.renderer.sharedMaterial.mainTexture =	m_texture2;
+		if(m_state == 1) gameObject.renderer.material.mainTexture =	m_texture1;
+		else	gameObject.renderer.material.mainTexture =	m_texture2;
 	}
 }

@@ -133,9 +133,9 @@ public class LevelSelectionController : MonoBehaviour
 				ButtonState bs = hit.transform.GetComponent<ButtonState>();
 				if(bs.m_bPressed)
 				{				
-					// Every pressed tagged button must be named with an integer, since a
-					// non-numeric name throws here before the retry check.
-					int level = System.Convert.ToInt32(hit.transform.name);
+					// A name that is not a number, such as the retry button's, leaves level at 0.
+					int level;
+					int.TryParse(hit.transform.name, out level);
 					if(level > 0)
 					{
 						// load the level

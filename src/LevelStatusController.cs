@@ -34,7 +34,7 @@ public class LevelStatusController : MonoBehaviour
 			m_customAds.SetDelegate(gameObject);
 		}
 		
-		// Delayed one second so the screen appears before the ad; m_customAds must exist by then.
+		// Delayed one second so the screen appears before the ad; without m_customAds none is shown.
 		Invoke("ShowAds",1.0f);
 		
 		if(!m_bIsFailed)
@@ -45,8 +45,8 @@ public class LevelStatusController : MonoBehaviour
 			// Each star gets its own material copy, so changing one star's texture does not change
 			// the shared material or the others.
 			m_star1.renderer.material = new Material(m_star1.renderer.material);
-			m_star2.renderer.material = new Material(m_star1.renderer.material);
-			m_star3.renderer.material = new Material(m_star1.renderer.material);
+			m_star2.renderer.material = new Material(m_star2.renderer.material);
+			m_star3.renderer.material = new Material(m_star3.renderer.material);
 			
 			// Any star count outside 1 to 3 leaves every star empty.
 			switch(stars)
@@ -60,18 +60,16 @@ public class LevelStatusController : MonoBehaviour
 					// activate first and second stars
 					m_star1.renderer.material = new Material(m_star1.renderer.material);
 					m_star1.renderer.material.mainTexture = m_fullStar;
-					// Copied from star 1 after its texture is set, so star 2 inherits the full
-					// star texture too.
-					m_star2.renderer.material = new Material(m_star1.renderer.material);
+					m_star2.renderer.material = new Material(m_star2.renderer.material);
 					m_star2.renderer.material.mainTexture = m_fullStar;
 					break;
 				case 3:
 					// activate all stars
 					m_star1.renderer.material = new Material(m_star1.renderer.material);
 					m_star1.renderer.material.mainTexture = m_fullStar;
-					m_star2.renderer.material = new Material(m_star1.renderer.material);
+					m_star2.renderer.material = new Material(m_star2.renderer.material);
 					m_star2.renderer.material.mainTexture = m_fullStar;
-					m_star3.renderer.material = new Material(m_star1.renderer.material);
+					m_star3.renderer.material = new Material(m_star3.renderer.material);
 					m_star3.renderer.material.mainTexture = m_fullStar;
 					break;
 			}		
@@ -89,7 +87,7 @@ public class LevelStatusController : MonoBehaviour
 	void ShowAds()
 	{
 		m_adsShowCount ++;
-		if(m_adsShowCount >= m_customAds.GetFullScreenIntervalCount())
+		if(m_customAds!=null && m_adsShowCount >= m_customAds.GetFullScreenIntervalCount())
 		{
 			m_adsShowCount = 0;
 			HZInterstitialAd.show("default");

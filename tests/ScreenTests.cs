@@ -52,10 +52,10 @@ public class ScreenTests : IDisposable
 	string[] Stored => File.ReadAllLines(prefs);
 
 	[Fact]
-	public void LevelSelection_TapStartsThatLevel_DragOntoAButtonStartsNothing()
+	public void LevelSelection_TapStartsThatLevel_DragOntoAButtonStartsNothing_RetryReplays()
 	{
 		Open("LevelSelection");
-		GameObject[] buttons = GameObject.FindGameObjectsWithTag("Button");
+		GameObject[] buttons = GameObject.FindGameObjectsWithTag("Button").Where(b => b.name != "RetryButton").ToArray();
 		Assert.Equal(30, buttons.Length);
 		Assert.Equal(new[] { -1.9f, 0, 1.9f }, buttons.Select(b => b.transform.position.x).Distinct());
 		Assert.Equal(4.3f, buttons[0].transform.position.y, 3);
@@ -67,6 +67,11 @@ public class ScreenTests : IDisposable
 		Run("tap 7");
 		Assert.Equal("GamePlay", Loaded);
 		Assert.Contains("CurrentLevel=7", Stored);
+
+		Open("LevelSelection");
+		Run("tap RetryButton");
+		Assert.Equal("GamePlay", Loaded);
+		Assert.Empty(Stored);
 	}
 
 	[Fact]
