@@ -26,13 +26,13 @@ public class LevelSelectionController : MonoBehaviour
 		{
 			// Columns at x -1.9, 0 and 1.9; once x passes 1.9 it wraps back and drops a row by
 			// 0.9.
-			GameObject m_newObj = (GameObject)Instantiate(m_levelButtonPrefab, new Vector3(startX, startY, -1), m_levelButtonPrefab.transform.rotation);
-			TextMesh lbutton = m_newObj.transform.Find("Text").gameObject.GetComponent<TextMesh>();
+			GameObject newButton = (GameObject)Instantiate(m_levelButtonPrefab, new Vector3(startX, startY, -1), m_levelButtonPrefab.transform.rotation);
+			TextMesh label = newButton.transform.Find("Text").gameObject.GetComponent<TextMesh>();
 			
-			lbutton.text = "" + (i + 1);
+			label.text = "" + (i + 1);
 			// The object name is the level number, which TouchUpAt parses back into the level to
 			// start.
-			m_newObj.name = lbutton.text;
+			newButton.name = label.text;
 			startX = startX + incrementX;
 			
 			if(startX > 1.9f)
